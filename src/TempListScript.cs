@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using VelleLia.ShatterSystem;
+using Unity.VisualScripting;
+using UnityEngine;
+
+public class TempListScript : MonoBehaviour
+{
+    [SerializeField] private List<ShatterSystem> shatters = new List<ShatterSystem>();
+
+    /// <summary>
+    /// Shatters every listed ShatterSystem in list order.
+    /// </summary>
+    public void DestroyAll()
+    {
+        foreach (ShatterSystem ss in shatters)
+        {
+            ss.Shatter();
+        }
+    }
+}
