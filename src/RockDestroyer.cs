@@ -1,6 +1,5 @@
 using UnityEngine;
 using VelleLia.ShatterSystem;
-using Unity.VisualScripting;
 
 public class RockDestroyer : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using VelleLia.ShatterSystem;
-using Unity.VisualScripting;
 using UnityEngine;
 
 public class TempListScript : MonoBehaviour

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SSUpgrader : MonoBehaviour
+{
+    public KeyCode upgradeButton = KeyCode.U;
+}
