@@ -48,78 +48,65 @@ public class KeybindUI : MonoBehaviour
 
     public void ChangeMoveForwardKeybind()
     {
-        // Rebinding completes on a later frame, but the save below runs immediately and stores the
-        // old key. The new key is only saved when a later save happens.
-        keybindManager.StartRebinding(newKey => playerMovement.moveForward = newKey);
-        // FindObjectOfType searches the scene on each call and throws if no KeybindLoadSave
-        // exists.
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        // Rebinding completes on a later frame, so the save runs in the callback, once the new key
+        // is set. FindObjectOfType searches the scene on each call and throws if no
+        // KeybindLoadSave exists.
+        keybindManager.StartRebinding(newKey => { playerMovement.moveForward = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMoveBackwardKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.moveBackward = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.moveBackward = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMoveLeftKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.moveLeft = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.moveLeft = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMoveRightKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.moveRight = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.moveRight = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMoveUpKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.moveUp = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.moveUp = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMoveDownKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.moveDown = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.moveDown = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeRollLeftKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.rollLeft = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.rollLeft = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeRollRightKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.rollRight = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.rollRight = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeUpgradeKeybind()
     {
-        keybindManager.StartRebinding(newKey => upgrader.upgradeButton = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { upgrader.upgradeButton = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeMenuKeybind()
     {
         // The menu key can be rebound to the key that is pressed to close the menu.
-        keybindManager.StartRebinding(newKey => menuHandler.menuKey = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { menuHandler.menuKey = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeRockDestroyKeybind()
     {
-        keybindManager.StartRebinding(newKey => rockDestroyer.destroyRockKey = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { rockDestroyer.destroyRockKey = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 
     public void ChangeBoostKeybind()
     {
-        keybindManager.StartRebinding(newKey => playerMovement.Boost = newKey);
-        FindObjectOfType<KeybindLoadSave>().SaveKeybindings();
+        keybindManager.StartRebinding(newKey => { playerMovement.Boost = newKey; FindObjectOfType<KeybindLoadSave>().SaveKeybindings(); });
     }
 }

@@ -121,4 +121,19 @@ public class ShipControlTests : Scene
         Assert.Equal("Y", PlayerPrefs.GetString("UpgradeKey"));
         Assert.Equal("Escape", PlayerPrefs.GetString("MenuKey"));
     }
+
+    [Fact]
+    public void J4_ARebindIsSavedOnceTheNewKeyIsPressed()
+    {
+        var (_, ui) = Keybinds();
+        Engine.Frame();
+        ui.ChangeRockDestroyKeybind();
+        Press(KeyCode.F);
+        Assert.Equal("DESTROY ROCK KEY: F", ((TMP_Text)Get(ui, "RockDestroyKeybindText")).text);
+
+        Engine.Reset();
+        var (next, _) = Keybinds();
+        Engine.Frame();
+        Assert.Equal(KeyCode.F, next.rockDestroyer.destroyRockKey);
+    }
 }
