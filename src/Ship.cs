@@ -8,4 +8,9 @@ public class Ship : MonoBehaviour
     public int currentHealth;
     public int currentDistance;
     public int currentPressure;
+
+    /// <summary>
+    /// The ship's current level, set by SSUpgrader.
+    /// </summary>
+    public ShipInfo shipInfo;
 }

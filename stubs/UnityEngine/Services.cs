@@ -88,18 +88,19 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static void DeleteAll() => Prefs.Clear();
 
-        public static void Save()
-        {
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
-        }
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
     }
 
     public static class Application
     {
-        /// <summary>Settable by the host, so a test keeps its files apart.</summary>
-        public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "cave-ship");
+        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "cave-ship");
+
+        /// <summary>Made when read, as the engine does; settable by the host, so a test keeps its files apart.</summary>
+        public static string persistentDataPath
+        {
+            get => Directory.CreateDirectory(dataPath).FullName;
+            set => dataPath = value;
+        }
 
         public static void Quit()
         {
