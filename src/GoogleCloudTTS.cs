@@ -10,6 +10,7 @@ using System;
 public class GoogleCloudTTS : MonoBehaviour
 {
     [Header("Google Cloud Settings")]
+    public string endpoint = "https://texttospeech.googleapis.com/v1/text:synthesize";
     public string voiceName = "en-US-Wavenet-F"; // 여성 목소리 예시
     public float speed = 1f;
 
@@ -32,7 +33,7 @@ public class GoogleCloudTTS : MonoBehaviour
             yield break;
         }
 
-        string url = $"https://texttospeech.googleapis.com/v1/text:synthesize?key={apiKey}";
+        string url = $"{endpoint}?key={apiKey}";
 
         // JSON 생성
         string jsonData = JsonUtility.ToJson(new SynthesizeRequest()

@@ -12,7 +12,8 @@ public static class WavUtility
     {
         int channels = BitConverter.ToInt16(wavFile, 22);
         int sampleRate = BitConverter.ToInt32(wavFile, 24);
-        int subchunk2Start = BitConverter.ToInt32(wavFile, 16) + 20;
+        // The samples follow the data chunk's 8-byte header, which starts at fmt size + 20.
+        int subchunk2Start = BitConverter.ToInt32(wavFile, 16) + 28;
 
         int sampleCount = (wavFile.Length - subchunk2Start) / 2;
         float[] samples = new float[sampleCount];
