@@ -33,6 +33,7 @@ namespace UnityEngine
             var go = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<object, object>();
             var copy = Engine.Clone(go, null, map);
+            copy.name += "(Clone)";
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             copy.SetActive(true);

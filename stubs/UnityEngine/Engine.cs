@@ -20,7 +20,8 @@ namespace UnityEngine
             public AsyncOperation op;
         }
 
-        internal static readonly List<GameObject> objects = new List<GameObject>();
+        /// <summary>Host side: the objects in the scene, prefabs the host keeps inactive among them.</summary>
+        public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<(MonoBehaviour owner, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
         internal static readonly List<(int frame, Action action)> later = new List<(int, Action)>();
