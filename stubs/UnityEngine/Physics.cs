@@ -57,6 +57,20 @@ namespace UnityEngine
             m_Normals = sums.Select(n => n.normalized).ToArray();
         }
 
+        /// <summary>The area-weighted centre of the triangles, standing in for the centre of mass.</summary>
+        internal Vector3 SurfaceCentre()
+        {
+            var (sum, area, tris) = (Vector3.zero, 0f, triangles);
+            for (int i = 0; i + 2 < tris.Length; i += 3)
+            {
+                Vector3 a = m_Vertices[tris[i]], b = m_Vertices[tris[i + 1]], c = m_Vertices[tris[i + 2]];
+                float w = Vector3.Cross(b - a, c - a).magnitude;
+                sum += (a + b + c) * (w / 3f);
+                area += w;
+            }
+            return area > 0 ? sum / area : bounds.center;
+        }
+
         internal Mesh Copy() => new Mesh
         {
             name = name + " Instance", m_Vertices = m_Vertices, m_Normals = m_Normals, m_UV = m_UV,
@@ -168,8 +182,8 @@ namespace UnityEngine
         /// <summary>A velocity away from the centre, fading to nothing at the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
-            var collider = GetComponent<Collider>();
-            var offset = (collider ? collider.bounds.center : transform.position) - explosionPosition;
+            var mesh = GetComponent<MeshCollider>()?.sharedMesh ?? GetComponent<MeshFilter>()?.sharedMesh;
+            var offset = (mesh == null ? transform.position : transform.TransformPoint(mesh.SurfaceCentre())) - explosionPosition;
             if (offset.magnitude < explosionRadius)
                 velocity += offset.normalized * explosionForce * (1f - offset.magnitude / explosionRadius);
         }
