@@ -68,16 +68,6 @@ public class MeshJobTests : Scene
         Assert.Equal(Vector3.right, node.forward);
     }
 
-    static ShatterSystem Shatterable(Vector3 position)
-    {
-        var cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
-        cube.transform.position = position;
-        var shatter = cube.AddComponent<ShatterSystem>();
-        Set(shatter, "shardDestructionMinimumTime", 1f);
-        Set(shatter, "shardDestructionMaximumTime", 2f);
-        return shatter;
-    }
-
     [Fact]
     public void J9_ShattersIntoShardsCoveringTheSurfaceThatFlyOutAndExpire()
     {

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using VelleLia.ShatterSystem;
 using Xunit;
 
 public class RockTests : Scene
@@ -9,13 +8,9 @@ public class RockTests : Scene
 
     protected static GameObject Node(Vector3 position, int layer = RockLayer, int rocksToGive = 3)
     {
-        var node = GameObject.CreatePrimitive(PrimitiveType.Cube);
-        node.transform.position = position;
+        var node = Shatterable(position).gameObject;
         node.layer = layer;
         node.AddComponent<RockNode>().rocksToGive = rocksToGive;
-        var shatter = node.AddComponent<ShatterSystem>();
-        Set(shatter, "shardDestructionMinimumTime", 5f);
-        Set(shatter, "shardDestructionMaximumTime", 10f);
         return node;
     }
 

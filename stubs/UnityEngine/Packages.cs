@@ -123,7 +123,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
@@ -140,12 +139,11 @@ namespace UnityEngine.Networking
             try
             {
                 using var response = await client.SendAsync(request);
-                responseCode = (long)response.StatusCode;
                 if (downloadHandler != null)
                     downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
                 if (result == Result.ProtocolError)
-                    error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
+                    error = $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}";
             }
             catch (HttpRequestException e)
             {
