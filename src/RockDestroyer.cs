@@ -40,15 +40,14 @@ public class RockDestroyer : MonoBehaviour
                 // effect at the end of the frame.
                 OnRockNodeDestroyed(rockNode.gameObject);
 
-                // Shatter systems on the node and on its children both get rockFractures as the
-                // shard parent before shattering.
+                // The node's own shatter system, else the first one among its children, gets
+                // rockFractures as the shard parent and shatters the node once.
                 if (rockNode.GetComponent<ShatterSystem>() != null)
                 {
                     rockNode.GetComponent<ShatterSystem>().shardParent = rockFractures;
                     rockNode.GetComponent<ShatterSystem>().Shatter();
                 }
-
-                if (rockNode.GetComponentInChildren<ShatterSystem>() != null)
+                else if (rockNode.GetComponentInChildren<ShatterSystem>() != null)
                 {
                     rockNode.GetComponentInChildren<ShatterSystem>().shardParent = rockFractures;
                     rockNode.GetComponentInChildren<ShatterSystem>().Shatter();
