@@ -85,17 +85,11 @@ public class MeshJobTests : Scene
         foreach (var shard in shards)
         {
             Assert.Equal(shatter.shardParent, shard.transform.parent);
-            var m = shard.GetComponent<MeshFilter>().mesh;
-            var (v, t, centre, shardArea) = (m.vertices, m.triangles, Vector3.zero, 0f);
-            for (int i = 0; i < t.Length; i += 3)
-            {
-                float a = Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).magnitude / 2;
-                (shardArea, centre) = (shardArea + a, centre + (v[t[i]] + v[t[i + 1]] + v[t[i + 2]]) * a);
-            }
+            var (shardArea, centre) = Surface(shard.GetComponent<MeshFilter>().mesh);
             area += shardArea;
             Assert.NotNull(shard.GetComponent<MeshRenderer>());
             Assert.True(shard.GetComponent<MeshCollider>().convex);
-            Assert.True(Vector3.Dot(shard.GetComponent<Rigidbody>().velocity, centre / shardArea / 3 - new Vector3(3, 0, 0)) > 0);
+            Assert.True(Vector3.Dot(shard.GetComponent<Rigidbody>().velocity, centre - new Vector3(3, 0, 0)) > 0);
             Assert.NotNull(shard.GetComponent<ScriptA>());
             Assert.NotNull(shard.GetComponent<ShardDestruction>());
         }

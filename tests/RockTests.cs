@@ -36,15 +36,7 @@ public class RockTests : Scene
         Assert.Equal("7", ((TMPro.TMP_Text)Get(rock, "text")).text);
         Assert.All(Enumerable.Range(0, fractures.childCount), i => Assert.StartsWith("Cube_Shard", fractures.GetChild(i).name));
         // The node's own ShatterSystem shatters it once: its shards cover the cube's surface of 6 once.
-        float area = 0;
-        for (int i = 0; i < fractures.childCount; i++)
-        {
-            var m = fractures.GetChild(i).GetComponent<MeshFilter>().mesh;
-            var (v, t) = (m.vertices, m.triangles);
-            for (int k = 0; k < t.Length; k += 3)
-                area += Vector3.Cross(v[t[k + 1]] - v[t[k]], v[t[k + 2]] - v[t[k]]).magnitude / 2;
-        }
-        Assert.Equal(6f, area, 3);
+        Assert.Equal(6f, Enumerable.Range(0, fractures.childCount).Sum(i => Surface(fractures.GetChild(i).GetComponent<MeshFilter>().mesh).area), 3);
     }
 
     [Fact]
