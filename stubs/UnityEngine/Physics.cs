@@ -252,15 +252,17 @@ namespace UnityEngine
         internal static void Step(float deltaTime)
         {
             var all = Colliders(-1);
-            foreach (var body in all.Select(c => c.body).Where(b => b && !b.isKinematic).Distinct())
+            var bodies = all.Select(c => c.body).ToList();
+            foreach (var body in bodies.Where(b => b && !b.isKinematic).Distinct())
                 body.transform.position += body.velocity * deltaTime;
 
+            var boxes = all.Select(c => c.bounds).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !a.body && !b.body || !Overlap(a.bounds, b.bounds)) continue;
+                    if (a.gameObject == b.gameObject || !bodies[i] && !bodies[j] || !Overlap(boxes[i], boxes[j])) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger)
