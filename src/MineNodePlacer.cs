@@ -39,9 +39,9 @@ public class MineNodePlacer : MonoBehaviour
             // scale does not skew the normal.
             Vector3 worldNormal = transform.TransformDirection(normals[i]);
 
-            if (IsWallSurface(worldPosition, worldNormal))
+            if (IsWallSurface(worldPosition, worldNormal, out RaycastHit wallHit))
             {
-                if (CanPlaceNode(worldPosition, nodeSpacing))
+                if (CanPlaceNode(worldPosition, nodeSpacing, wallHit.collider))
                 {
                     // The node's forward axis points along the outward vertex normal.
                     Instantiate(mineNodePrefab, worldPosition, Quaternion.LookRotation(worldNormal));
@@ -50,9 +50,8 @@ public class MineNodePlacer : MonoBehaviour
         }
     }
 
-    bool IsWallSurface(Vector3 position, Vector3 normal)
+    bool IsWallSurface(Vector3 position, Vector3 normal, out RaycastHit hit)
     {
-        RaycastHit hit;
         // A wall is a caveLayer hit within maxRaycastDistance along the normal whose hit normal
         // has |y| < 0.5, meaning the surface is within 30° of vertical. A normal of (0.9, 0.3, 0)
         // passes and (0, 0.7, 0.7) fails.
@@ -63,12 +62,13 @@ public class MineNodePlacer : MonoBehaviour
         return false;
     }
 
-    bool CanPlaceNode(Vector3 position, float radius)
+    bool CanPlaceNode(Vector3 position, float radius, Collider wall)
     {
-        // Any caveLayer collider within nodeSpacing blocks placement. Placed nodes keep their
-        // distance from each other only if the prefab's collider is on caveLayer.
+        // Any caveLayer collider within nodeSpacing, other than the wall the node goes on, blocks
+        // placement. Placed nodes keep their distance from each other only if the prefab's
+        // collider is on caveLayer.
         Collider[] hitColliders = Physics.OverlapSphere(position, radius, caveLayer);
-        return hitColliders.Length == 0; // Ensure no cave colliders are within spacing range
+        return System.Array.TrueForAll(hitColliders, c => c == wall); // Ensure no other cave colliders are within spacing range
     }
 
     void OnDrawGizmos()

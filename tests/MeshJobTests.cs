@@ -60,7 +60,7 @@ public class MeshJobTests : Scene
         Box(new Vector3(1.5f, 0, 20), new Vector3(1, 4, 4));
         Box(new Vector3(0, 0.4f, 20), new Vector3(0.2f, 0.2f, 0.2f));
         var placer = cave.AddComponent<MineNodePlacer>();
-        (placer.mineNodePrefab, placer.caveLayer, placer.nodeSpacing) = (Prefab("Node"), 1 << CaveLayer, 0.5f);
+        (placer.mineNodePrefab, placer.caveLayer) = (Prefab("Node"), 1 << CaveLayer);
         Engine.Frame();
 
         var node = Assert.Single(Named("Node(Clone)")).transform;
@@ -89,6 +89,8 @@ public class MeshJobTests : Scene
             area += shardArea;
             Assert.NotNull(shard.GetComponent<MeshRenderer>());
             Assert.True(shard.GetComponent<MeshCollider>().convex);
+            var mesh = shard.GetComponent<MeshFilter>().mesh;
+            Assert.All(mesh.vertices.Zip(mesh.normals), p => Assert.True(Vector3.Dot(p.Second, p.First - new Vector3(3, 0, 0)) > 0));
             Assert.True(Vector3.Dot(shard.GetComponent<Rigidbody>().velocity, centre - new Vector3(3, 0, 0)) > 0);
             Assert.NotNull(shard.GetComponent<ScriptA>());
             Assert.NotNull(shard.GetComponent<ShardDestruction>());
@@ -101,6 +103,20 @@ public class MeshJobTests : Scene
         Assert.All(shards, s => Assert.True(s));
         Engine.Run(1.2f);
         Assert.All(shards, s => Assert.False(s));
+    }
+
+    [Fact]
+    public void J9_ShardsOfALargeMeshKeepAllTheirVertices()
+    {
+        var shatter = Shatterable(Vector3.zero);
+        var mesh = shatter.GetComponent<MeshFilter>().mesh;
+        mesh.triangles = Enumerable.Repeat(mesh.triangles, 4000).SelectMany(t => t).ToArray();
+        Set(shatter, "numberOfCuts", 1);
+        shatter.Shatter();
+
+        // 4000 times the cube's surface of 6, though each shard needs more than 65535 vertices.
+        var shards = Named("Cube_Shard").Select(s => s.GetComponent<MeshFilter>().mesh);
+        Assert.InRange(shards.Sum(m => Surface(m).area), 23990f, 24010f);
     }
 
     [Fact]

@@ -236,6 +236,8 @@ namespace UnityEngine.Rendering
 
     public struct CullingResults { }
 
+    public enum IndexFormat { UInt16, UInt32 }
+
     [Flags]
     public enum PerObjectData { None = 0 }
 

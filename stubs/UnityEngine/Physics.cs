@@ -32,8 +32,28 @@ namespace UnityEngine
 
         public int[] GetTriangles(int submesh) => (int[])submeshes[submesh].Clone();
         public void SetTriangles(int[] triangles, int submesh) => submeshes[submesh] = (int[])triangles.Clone();
-        public void SetTriangles(List<int> triangles, int submesh) => submeshes[submesh] = triangles.ToArray();
-        public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); RecalculateBounds(); }
+        public Rendering.IndexFormat indexFormat { get; set; }
+
+        /// <summary>Indices past the vertices are refused with an error, as the engine does.</summary>
+        public void SetTriangles(List<int> triangles, int submesh)
+        {
+            if (triangles.Any(i => i >= m_Vertices.Length))
+                Debug.LogError($"Mesh {name}: triangle indices reach past its {m_Vertices.Length} vertices");
+            else
+                submeshes[submesh] = triangles.ToArray();
+        }
+
+        /// <summary>A 16-bit index format reaches 65535 vertices: more are refused with an error.</summary>
+        public void SetVertices(List<Vector3> inVertices)
+        {
+            if (indexFormat == Rendering.IndexFormat.UInt16 && inVertices.Count > 65535)
+                Debug.LogError($"Mesh {name}: {inVertices.Count} vertices need IndexFormat.UInt32");
+            else
+            {
+                m_Vertices = inVertices.ToArray();
+                RecalculateBounds();
+            }
+        }
         public void SetNormals(List<Vector3> inNormals) => m_Normals = inNormals.ToArray();
         public void SetUVs(int channel, List<Vector2> uvs) => m_UV = uvs.ToArray();
 
@@ -93,7 +113,7 @@ namespace UnityEngine
                     verts.Add((n + a * u + b * v) * 0.5f);
                     norms.Add(n);
                 }
-                tris.AddRange(new[] { s, s + 2, s + 1, s, s + 3, s + 2 });
+                tris.AddRange(new[] { s, s + 1, s + 2, s, s + 2, s + 3 });
             }
             var mesh = new Mesh { name = "Cube" };
             mesh.SetVertices(verts);

@@ -210,8 +210,8 @@ namespace VelleLia.ShatterSystem
                         else if (side0 == side2 && side0 != side1)
                         {
                             single = v1; nSingle = n1; uvSingle = uv1;
-                            p1 = v0; nP1 = n0; uvP1 = uv0;
-                            p2 = v2; nP2 = n2; uvP2 = uv2;
+                            p1 = v2; nP1 = n2; uvP1 = uv2;
+                            p2 = v0; nP2 = n0; uvP2 = uv0;
                             singleSide = side1;
                         }
                         else
@@ -277,6 +277,9 @@ namespace VelleLia.ShatterSystem
                 shard.transform.localScale = Vector3.one;
 
                 Mesh newMesh = new Mesh();
+                // Each triangle has its own three vertices, so a shard past 65535 needs 32-bit indices.
+                if (piece.verts.Count > 65535)
+                    newMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
                 newMesh.SetVertices(piece.verts);
                 newMesh.SetTriangles(piece.triangles, 0);
                 newMesh.SetNormals(piece.normals);
