@@ -27,7 +27,8 @@ public static class WavUtility
             samples[index++] = (float)value / 32768.0f;
         }
 
-        AudioClip audioClip = AudioClip.Create(clipName, sampleCount, channels, sampleRate, false);
+        // Create takes the length per channel, so the interleaved count is divided by channels.
+        AudioClip audioClip = AudioClip.Create(clipName, sampleCount / channels, channels, sampleRate, false);
         audioClip.SetData(samples, offsetSamples);
         return audioClip;
     }

@@ -71,6 +71,11 @@ public class SpeechTests : Scene
         saved.GetData(after, 0);
         Assert.Equal(before.Length, after.Length);
         Assert.All(before.Zip(after), p => Assert.Equal(p.First, p.Second, 0.0001f));
+
+        var stereo = AudioClip.Create("Stereo", 2, 2, 8000, false);
+        stereo.SetData(new[] { 0.5f, -0.5f, 0.25f, -0.25f }, 0);
+        var read = WavUtility.ToAudioClip(WavUtility.FromAudioClip(stereo, out _));
+        Assert.Equal((2, 2), (read.samples, read.channels));
     }
 
     [Fact]
