@@ -12,11 +12,12 @@ namespace UnityEngine
         Vector2[] m_UV = new Vector2[0];
         List<int[]> submeshes = new List<int[]> { new int[0] };
 
-        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
+        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => SetVertices(value.ToList()); }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])m_UV.Clone(); set => m_UV = (Vector2[])value.Clone(); }
         public int[] triangles { get => submeshes.SelectMany(t => t).ToArray(); set => submeshes = new List<int[]> { (int[])value.Clone() }; }
         public int vertexCount => m_Vertices.Length;
+        public Rendering.IndexFormat indexFormat { get; set; }
 
         public int subMeshCount
         {
@@ -31,16 +32,15 @@ namespace UnityEngine
         public Bounds bounds { get; private set; }
 
         public int[] GetTriangles(int submesh) => (int[])submeshes[submesh].Clone();
-        public void SetTriangles(int[] triangles, int submesh) => submeshes[submesh] = (int[])triangles.Clone();
-        public Rendering.IndexFormat indexFormat { get; set; }
+        public void SetTriangles(List<int> triangles, int submesh) => SetTriangles(triangles.ToArray(), submesh);
 
         /// <summary>Indices past the vertices are refused with an error, as the engine does.</summary>
-        public void SetTriangles(List<int> triangles, int submesh)
+        public void SetTriangles(int[] triangles, int submesh)
         {
             if (triangles.Any(i => i >= m_Vertices.Length))
                 Debug.LogError($"Mesh {name}: triangle indices reach past its {m_Vertices.Length} vertices");
             else
-                submeshes[submesh] = triangles.ToArray();
+                submeshes[submesh] = (int[])triangles.Clone();
         }
 
         /// <summary>A 16-bit index format reaches 65535 vertices: more are refused with an error.</summary>
