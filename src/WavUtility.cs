@@ -24,7 +24,7 @@ public static class WavUtility
             short value = BitConverter.ToInt16(wavFile, i);
             // Scales little-endian 16-bit values into the range -1 to 1, so 16384 becomes 0.5 and
             // -32768 becomes -1.
-            samples[index++] = (float)value / 32768.0f;
+            samples[index++] = value / 32768.0f;
         }
 
         // Create takes the length per channel, so the interleaved count is divided by channels.
