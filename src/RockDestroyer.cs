@@ -64,8 +64,8 @@ public class RockDestroyer : MonoBehaviour
     void OnRockNodeDestroyed(GameObject rockObject)
     {
         // rocksToGive is added to both counters, but Rock saves only nodesRemoved.
-        rockHandler.nodesRemoved += (rockObject.GetComponent<RockNode>().rocksToGive);
-        rockHandler.totalNodes += (rockObject.GetComponent<RockNode>().rocksToGive);
+        rockHandler.nodesRemoved += rockObject.GetComponent<RockNode>().rocksToGive;
+        rockHandler.totalNodes += rockObject.GetComponent<RockNode>().rocksToGive;
     }
 
     void OnDrawGizmos()

@@ -44,15 +44,14 @@ public static class WavUtility
 
     private static byte[] ConvertAudioClipDataToInt16ByteArray(float[] data)
     {
-        short[] intData = new short[data.Length];
         byte[] bytesData = new byte[data.Length * 2];
 
         for (int i = 0; i < data.Length; i++)
         {
             // Clamping keeps out-of-range floats from wrapping when cast, so 1.0 becomes 32767 and
             // -1.0 becomes -32767.
-            intData[i] = (short)(Mathf.Clamp(data[i], -1f, 1f) * short.MaxValue);
-            BitConverter.GetBytes(intData[i]).CopyTo(bytesData, i * 2);
+            short value = (short)(Mathf.Clamp(data[i], -1f, 1f) * short.MaxValue);
+            BitConverter.GetBytes(value).CopyTo(bytesData, i * 2);
         }
 
         return bytesData;

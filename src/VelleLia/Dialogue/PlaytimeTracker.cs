@@ -20,8 +20,7 @@ namespace VelleLia.Dialogue
         {
             // Rate is nodes per second of real time, clamped to 0..1; the +1 avoids dividing by
             // zero at start. For example, 30 nodes after 59 s give 0.5.
-            float performance = Mathf.Clamp01(rockHandler.totalNodes / (SessionPlaytime + 1));
-            dialogue.PerformanceRate = performance;
+            dialogue.PerformanceRate = Mathf.Clamp01(rockHandler.totalNodes / (SessionPlaytime + 1));
         }
     }
 }

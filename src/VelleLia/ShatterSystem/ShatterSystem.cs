@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VelleLia.ShatterSystem;
 
 namespace VelleLia.ShatterSystem
 {
@@ -298,8 +297,7 @@ namespace VelleLia.ShatterSystem
                 {
                     if (templateComp != null)
                     {
-                        System.Type compType = templateComp.GetType();
-                        shard.AddComponent(compType);
+                        shard.AddComponent(templateComp.GetType());
                     }
                 }
                 // Outside debug mode, normals are rebuilt from the geometry, replacing the
