@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class EnableDisableMenu : MonoBehaviour
 {
-    private bool m_EnableDisable;
+    private bool isMenuOpen;
     public KeyCode menuKey = KeyCode.Escape;
 
     [SerializeField] private GameObject menuObject;
@@ -22,10 +22,10 @@ public class EnableDisableMenu : MonoBehaviour
     /// </summary>
     void ToggleMenu()
     {
-        m_EnableDisable = !m_EnableDisable;
-        menuObject.SetActive(m_EnableDisable);
+        isMenuOpen = !isMenuOpen;
+        menuObject.SetActive(isMenuOpen);
         
-        if (m_EnableDisable)
+        if (isMenuOpen)
         {
             mouseHandler.UnlockMouse();
             // A zero time scale also stops Time.deltaTime-driven motion and WaitForSeconds

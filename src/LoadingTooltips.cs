@@ -14,16 +14,16 @@ public class LoadingTooltips : MonoBehaviour
 
     [SerializeField] private TeleportScene teleport;
 
-    private bool canCall;
+    private bool isLoading;
     
     void Start()
     {
         // Shows a first tip immediately instead of waiting for the first interval.
         PullTooltip();
-        StartCoroutine(CallFunctionAtRandomIntervals());
+        StartCoroutine(PullTooltipsAtRandomIntervals());
     }
 
-    private IEnumerator CallFunctionAtRandomIntervals()
+    private IEnumerator PullTooltipsAtRandomIntervals()
     {
         // The short delay lets the first frame with a tip render before the blocking scene load
         // starts.
@@ -47,9 +47,9 @@ public class LoadingTooltips : MonoBehaviour
             return;
         }
         
-        // The canCall flag makes sure the load runs only once.
-        if (!canCall) {
-            canCall = true;
+        // The isLoading flag makes sure the load runs only once.
+        if (!isLoading) {
+            isLoading = true;
             teleport.Load();
         }
     }

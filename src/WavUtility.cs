@@ -13,13 +13,13 @@ public static class WavUtility
         int channels = BitConverter.ToInt16(wavFile, 22);
         int sampleRate = BitConverter.ToInt32(wavFile, 24);
         // The samples follow the data chunk's 8-byte header, which starts at fmt size + 20.
-        int subchunk2Start = BitConverter.ToInt32(wavFile, 16) + 28;
+        int samplesStart = BitConverter.ToInt32(wavFile, 16) + 28;
 
-        int sampleCount = (wavFile.Length - subchunk2Start) / 2;
+        int sampleCount = (wavFile.Length - samplesStart) / 2;
         float[] samples = new float[sampleCount];
         int index = 0;
 
-        for (int i = subchunk2Start; i < wavFile.Length; i += 2)
+        for (int i = samplesStart; i < wavFile.Length; i += 2)
         {
             short value = BitConverter.ToInt16(wavFile, i);
             // Scales little-endian 16-bit values into the range -1 to 1, so 16384 becomes 0.5 and

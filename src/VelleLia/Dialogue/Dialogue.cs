@@ -31,10 +31,10 @@ namespace VelleLia.Dialogue
             currentDialogue = ""; 
             ptTracker = GetComponent<PlaytimeTracker>();
             
-            StartCoroutine(CallFunctionAtRandomIntervals());
+            StartCoroutine(PullDialogueAtRandomIntervals());
         }
 
-        private IEnumerator CallFunctionAtRandomIntervals()
+        private IEnumerator PullDialogueAtRandomIntervals()
         {
             while (true)
             {
