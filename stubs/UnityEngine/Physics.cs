@@ -46,7 +46,7 @@ namespace UnityEngine
         /// <summary>A 16-bit index format reaches 65535 vertices: more are refused with an error.</summary>
         public void SetVertices(List<Vector3> inVertices)
         {
-            if (indexFormat == Rendering.IndexFormat.UInt16 && inVertices.Count > 65535)
+            if (indexFormat == Rendering.IndexFormat.UInt16 && inVertices.Count > ushort.MaxValue)
                 Debug.LogError($"Mesh {name}: {inVertices.Count} vertices need IndexFormat.UInt32");
             else
             {

@@ -277,7 +277,7 @@ namespace VelleLia.ShatterSystem
 
                 Mesh newMesh = new Mesh();
                 // Each triangle has its own three vertices, so a shard past 65535 needs 32-bit indices.
-                if (piece.verts.Count > 65535)
+                if (piece.verts.Count > ushort.MaxValue)
                     newMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
                 newMesh.SetVertices(piece.verts);
                 newMesh.SetTriangles(piece.triangles, 0);
