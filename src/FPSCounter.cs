@@ -3,23 +3,23 @@ using TMPro;
 
 public class FPSCounter : MonoBehaviour
 {
-    private float deltaTime = 0.0f;
+    private float elapsedTime = 0.0f;
     private float fpsAverage = 0.0f;
     private int frameCount = 0;
     public TMP_Text fpsText;
 
     void Update()
     {
-        // Accumulates real frame time; reset only after at least half a second has built up.
-        deltaTime += Time.deltaTime;
+        // Accumulates frame time; reset only after at least half a second has built up.
+        elapsedTime += Time.deltaTime;
         frameCount++;
 
         // Update FPS value once per half second
-        if (deltaTime >= 0.5f)
+        if (elapsedTime >= 0.5f)
         {
             // Example: 30 frames over 0.5 seconds gives 60 FPS.
-            fpsAverage = frameCount / deltaTime;  // Average FPS over the half second
-            deltaTime = 0.0f;
+            fpsAverage = frameCount / elapsedTime;  // Average FPS over the half second
+            elapsedTime = 0.0f;
             frameCount = 0;
         }
     }
